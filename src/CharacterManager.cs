@@ -230,7 +230,7 @@ public class CharacterManager : MonoBehaviour {
 	/// </summary>
 	public void UpdateCharacterEnter()
 	{	
-		for(int i=0;i < 3; i++)
+		for(int i=0;i < characterSet.Length; i++)
 		{
 			if(characterSet[i].m_bEntering)
 			{
