@@ -18,7 +18,7 @@ public class JobTests
 		Assert.True(Menu.m_CreditHightlight.enabled);
 		Assert.False(Menu.m_PlayhightLight.enabled);
 		Assert.True(Menu.m_buttonClickSound.isPlaying);
-		Play.Press(KeyCode.DownArrow);
+		Play.Press(KeyCode.UpArrow);
 		Assert.True(Menu.m_PlayhightLight.enabled);
 		Assert.False(Menu.m_CreditHightlight.enabled);
 	}
