@@ -11,7 +11,7 @@ namespace UnityEngine
 {
 	public static class Application
 	{
-		public static string loadedLevelName { get; private set; }
+		public static string loadedLevelName { get; internal set; }
 
 		// Called in a frame, the level loads at the end of that frame; else at once.
 		public static void LoadLevel(int index)
@@ -26,11 +26,6 @@ namespace UnityEngine
 		public static void LoadLevel(string name)
 		{
 			LoadLevel(Engine.m_tLevels.FindIndex(tLevel => tLevel.Item1 == name));
-		}
-
-		internal static void SetLoadedLevelName(string sName)
-		{
-			loadedLevelName = sName;
 		}
 	}
 
@@ -112,7 +107,7 @@ namespace UnityEngine
 		}
 
 		// The renderer's plain stand-in: a text grid of world space, one character a unit, y up.
-		public static string Draw(int iLeft, int iBottom, int iWidth, int iHeight)
+		static string Draw(int iLeft, int iBottom, int iWidth, int iHeight)
 		{
 			char[][] tRows = new char[iHeight][];
 			for(int y = 0; y < iHeight; ++y)
@@ -167,7 +162,7 @@ namespace UnityEngine
 			{
 				Kill(tObject);
 			}
-			Application.SetLoadedLevelName(m_tLevels[iLevel].Item1);
+			Application.loadedLevelName = m_tLevels[iLevel].Item1;
 			m_tLevels[iLevel].Item2();
 			foreach(GameObject tObject in m_tObjects.ToArray())
 			{
