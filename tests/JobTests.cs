@@ -90,8 +90,7 @@ public class JobTests
 	{
 		Play.Load(1);
 		MainBoard.SetSpawnInterval(1000.0f);
-		Play.Place(0, 0, BrickType.RED);
-		Play.Place(1, 0, BrickType.BLUE);
+		Play.PlaceRow(0, BrickType.RED, BrickType.BLUE);
 		Play.Frames(1);
 		Play.Press(KeyCode.LeftArrow);
 		Assert.True(Play.Board.m_tTheSwitcher.m_aSlide.isPlaying);
@@ -109,10 +108,7 @@ public class JobTests
 	{
 		Play.Load(1);
 		MainBoard.SetSpawnInterval(1000.0f);
-		for(int x = 0; x < 4; ++x)
-		{
-			Play.Place(x, 0, BrickType.RED);
-		}
+		Play.PlaceRow(0, BrickType.RED, BrickType.RED, BrickType.RED, BrickType.RED);
 		Transform tModel = Play.Cell(0, 0).m_Model;
 		Play.Frames(1);
 		Assert.Equal(BrickType.EMPTY, Play.Cell(0, 0).GetBlockType());
@@ -129,10 +125,8 @@ public class JobTests
 		Play.Load(1);
 		MainBoard.SetSpawnInterval(1000.0f);
 		// Nine blocks score (5 * 5 * 50 + 50) = 1300, more than the step of 1000.
-		for(int i = 0; i < 9; ++i)
-		{
-			Play.Place(i % 6, i / 6, BrickType.SAND);
-		}
+		Play.PlaceRow(0, BrickType.SAND, BrickType.SAND, BrickType.SAND, BrickType.SAND, BrickType.SAND, BrickType.SAND);
+		Play.PlaceRow(1, BrickType.SAND, BrickType.SAND, BrickType.SAND);
 		Play.Frames(1);
 		Assert.Equal(1.25f, Play.Board.m_tSpeedManager.m_fGlobalSpeedMultiplier);
 		// Le Chinois falls at 2 cells a second, times 1.25, and never faster than 10.
@@ -173,13 +167,9 @@ public class JobTests
 	{
 		Play.Load(1);
 		MainBoard.SetSpawnInterval(1000.0f);
-		BrickType[] tPattern = { BrickType.YELLOW, BrickType.GREEN };
-		for(int i = 0; i < 8; ++i)
-		{
-			Play.Place(i % 4, i / 4, tPattern[(i + i / 4) % 2]);
-		}
-		Play.Place(4, 0, BrickType.SAND);
-		Play.Place(5, 0, BrickType.YELLOW);
+		// Eight yellow and green in a checker, that no normal check joins, and a lone yellow.
+		Play.PlaceRow(0, BrickType.YELLOW, BrickType.GREEN, BrickType.YELLOW, BrickType.GREEN, BrickType.SAND, BrickType.YELLOW);
+		Play.PlaceRow(1, BrickType.GREEN, BrickType.YELLOW, BrickType.GREEN, BrickType.YELLOW);
 		Play.Frames(1);
 		Play.Press(KeyCode.Q);
 		Play.Press(KeyCode.Q);

@@ -54,6 +54,18 @@ static class Play
 		Board.SpawnAndCreateMesh(MainBoard.GetIndexByPos(new Vec2(x, y)), eType);
 	}
 
+	// Places a row from the left column on, leaving the EMPTY ones out.
+	public static void PlaceRow(int y, params GlobalVars.BrickType[] tTypes)
+	{
+		for(int x = 0; x < tTypes.Length; ++x)
+		{
+			if(tTypes[x] != GlobalVars.BrickType.EMPTY)
+			{
+				Place(x, y, tTypes[x]);
+			}
+		}
+	}
+
 	public static T Find<T>(string sName) where T : Component
 	{
 		return GameObject.Find(sName).GetComponent<T>();

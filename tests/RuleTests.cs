@@ -31,11 +31,7 @@ public class RuleTests
 	public void SlideWrapsTheRowInBothDirections()
 	{
 		Play.Load(1);
-		BrickType[] tRow = { BrickType.RED, BrickType.BLUE, BrickType.YELLOW, BrickType.GREEN, BrickType.SAND, BrickType.RED };
-		for(int x = 0; x < 6; ++x)
-		{
-			Play.Place(x, 0, tRow[x]);
-		}
+		Play.PlaceRow(0, BrickType.RED, BrickType.BLUE, BrickType.YELLOW, BrickType.GREEN, BrickType.SAND, BrickType.RED);
 		Play.Board.Slide(0, Direction.RIGHT);
 		Assert.Equal(BrickType.RED, Play.Cell(0, 0).GetBlockType());
 		Assert.Equal(BrickType.RED, Play.Cell(1, 0).GetBlockType());
@@ -69,13 +65,8 @@ public class RuleTests
 	public void OnlyTheBlindCheckJoinsYellowAndGreen()
 	{
 		Play.Load(1);
-		BrickType[] tRow = { BrickType.YELLOW, BrickType.GREEN, BrickType.YELLOW, BrickType.RED, BrickType.RED, BrickType.BLUE };
-		for(int x = 0; x < 6; ++x)
-		{
-			Play.Place(x, 0, tRow[x]);
-		}
-		Play.Place(3, 1, BrickType.YELLOW);
-		Play.Place(4, 1, BrickType.GREEN);
+		Play.PlaceRow(0, BrickType.YELLOW, BrickType.GREEN, BrickType.YELLOW, BrickType.RED, BrickType.RED, BrickType.BLUE);
+		Play.PlaceRow(1, BrickType.EMPTY, BrickType.EMPTY, BrickType.EMPTY, BrickType.YELLOW, BrickType.GREEN);
 		int iCpt = 0;
 		Play.Board.CheckCell(new Vec2(3, 1), BrickType.YELLOW, ref iCpt);
 		Assert.Equal(1, iCpt);
@@ -95,16 +86,8 @@ public class RuleTests
 		MainBoard.SetSpawnInterval(1000.0f);
 		// The blues explode for 50; the reds then fall onto the two on the floor and five explode
 		// for ((5 - 4)^2 * 50 + 50) * 2 = 200.
-		for(int x = 0; x < 4; ++x)
-		{
-			Play.Place(x, 0, BrickType.BLUE);
-		}
-		Play.Place(4, 0, BrickType.RED);
-		Play.Place(5, 0, BrickType.RED);
-		for(int x = 1; x < 4; ++x)
-		{
-			Play.Place(x, 1, BrickType.RED);
-		}
+		Play.PlaceRow(0, BrickType.BLUE, BrickType.BLUE, BrickType.BLUE, BrickType.BLUE, BrickType.RED, BrickType.RED);
+		Play.PlaceRow(1, BrickType.EMPTY, BrickType.RED, BrickType.RED, BrickType.RED);
 		Play.Frames(1);
 		Assert.Equal("<b>50</b>", Play.Board.m_ScoreText.text);
 		Play.Frames(30);
