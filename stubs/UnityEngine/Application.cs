@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -56,7 +57,7 @@ namespace UnityEngine
 			List<MonoBehaviour> tBehaviours = new List<MonoBehaviour>();
 			foreach(GameObject tObject in m_tObjects)
 			{
-				tBehaviours.AddRange(tObject.m_tComponents.FindAll(tComponent => tComponent is MonoBehaviour).ConvertAll(tComponent => (MonoBehaviour)tComponent));
+				tBehaviours.AddRange(tObject.m_tComponents.OfType<MonoBehaviour>());
 			}
 			// Every Start of the frame before its first Update.
 			foreach(MonoBehaviour tBehaviour in tBehaviours)
@@ -138,8 +139,12 @@ namespace UnityEngine
 					{
 						sText = tObject.name;
 					}
-					string[] tLines = (sText ?? "").Split('\n');
-					for(int iLine = 0; sText != null && iLine < tLines.Length; ++iLine)
+					if(sText == null)
+					{
+						continue;
+					}
+					string[] tLines = sText.Split('\n');
+					for(int iLine = 0; iLine < tLines.Length; ++iLine)
 					{
 						for(int i = 0; i < tLines[iLine].Length; ++i)
 						{
