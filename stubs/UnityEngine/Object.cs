@@ -4,6 +4,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+	// Equals stays the reference's own: only == and != treat a destroyed object as null.
+#pragma warning disable CS0660, CS0661
 	public class Object
 	{
 		internal bool m_bDestroyed;
@@ -26,16 +28,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object tObject)
 		{
 			return tObject != null;
-		}
-
-		public override bool Equals(object tOther)
-		{
-			return this == tOther as Object;
-		}
-
-		public override int GetHashCode()
-		{
-			return base.GetHashCode();
 		}
 
 		// Clones the original's GameObject with all its components, their fields copied, and returns
@@ -77,6 +69,8 @@ namespace UnityEngine
 			Engine.m_tDestroyQueue.Add((obj, Time.time + t));
 		}
 	}
+
+#pragma warning restore CS0660, CS0661
 
 	public sealed class GameObject : Object
 	{
