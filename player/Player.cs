@@ -40,7 +40,7 @@ public static class Player
 		tMenu.m_Title = Text("Title", 0, 12, "PROGRAM\n\n\n  Play\n\n  Credits").transform;
 		tMenu.m_PlayhightLight = Make<GUITexture>(">", 0, 9);
 		tMenu.m_CreditHightlight = Make<GUITexture>(">", 0, 7);
-		tMenu.m_CreditPanel = Make<GUITexture>("Program: a puzzle game by its developers", 0, 4);
+		tMenu.m_CreditPanel = Make<GUITexture>("Program, a puzzle game by its team", 0, 4);
 		tMenu.m_SplashScreen = Text("How to play", 0, 12, "HOW TO PLAY\n\nUp/Down: choose a row\nLeft/Right or A/D: slide it\nQ/E: switch character\nEscape: pause\n4 of a colour explode\n\npress any key").transform;
 		Blink tBlink = Make<Blink>("Blink", 0, 0);
 		tBlink.m_fTimer = 0.5f;
