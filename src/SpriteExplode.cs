@@ -23,7 +23,7 @@ public class SpriteExplode : MonoBehaviour {
 		}
 		
 		Vector3 toto = transform.localScale;
-		if((toto.x - scaleTarget.x) * (transform.localScale.x - scaleTarget.x) < 0.01f )
+		if(isActive && (toto.x - scaleTarget.x) * (transform.localScale.x - scaleTarget.x) < 0.01f )
 		{
 			transform.localScale = scaleTarget;
 			Destroy(gameObject);

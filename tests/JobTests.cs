@@ -110,8 +110,13 @@ public class JobTests
 	{
 		Play.Load(1);
 		MainBoard.SetSpawnInterval(1000.0f);
-		Play.PlaceRow(0, BrickType.RED, BrickType.RED, BrickType.RED, BrickType.RED);
+		// A model that barely grows stays until its block explodes.
+		DrawManager.m_tDrawManager.m_tGameModels[0].GetComponent<SpriteExplode>().endScaleFactor = 1.05f;
+		Play.PlaceRow(0, BrickType.RED, BrickType.RED, BrickType.RED);
+		Play.Frames(1);
 		Transform tModel = Play.Cell(0, 0).m_Model;
+		Assert.True(tModel != null);
+		Play.Place(3, 0, BrickType.RED);
 		Play.Frames(1);
 		Assert.Equal(BrickType.EMPTY, Play.Cell(0, 0).GetBlockType());
 		Assert.True(Play.Board.m_aExplode.isPlaying);
