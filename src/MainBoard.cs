@@ -456,8 +456,7 @@ public class MainBoard : MonoBehaviour {
 
 	/// <summary>
 	/// iSize + 1 blocks: the first two go in the top row at iSpawnX and iSpawnX + 1, the rest in
-	/// the row below from iSpawnX. Columns past the right edge are not skipped, since the index
-	/// check only guards the end of the array.
+	/// the row below from iSpawnX. Blocks in columns past the right edge are left out.
 	/// </summary>
 	public void SpawnRandomPattern(int iSize, int iSpawnX)
 	{
@@ -474,7 +473,7 @@ public class MainBoard : MonoBehaviour {
 			else
 			{
 				Vec2 temp = new Vec2(iSpawnX + i - 2,m_iSizeY-2);
-				if(GetIndexByPos(temp) < m_iSize)
+				if(temp.x < m_iSizeX)
 				{
 					SpawnAndCreateMesh(GetIndexByPos(temp) , (GlobalVars.BrickType)(Random.Range(0,5)));
 				}

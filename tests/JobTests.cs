@@ -55,8 +55,7 @@ public class JobTests
 		Play.Load(1);
 		Play.Frames(95);
 		Block[] tSpawned = System.Array.FindAll(Play.Board.m_eBoard, tBlock => tBlock.GetBlockType() != BrickType.EMPTY);
-		// 2 to 4 blocks, less one when the pattern starts in the last column and its second block
-		// falls past the end of the board.
+		// 2 to 4 blocks, less those that a pattern started in the last column puts past it.
 		Assert.InRange(tSpawned.Length, 1, 4);
 		Assert.All(tSpawned, tBlock => Assert.InRange(tBlock.m_TargetPos.y, 11, 13));
 		MainBoard.SetSpawnInterval(1000.0f);
@@ -70,6 +69,11 @@ public class JobTests
 				Assert.Equal(tBlock.m_Pos.y, tBlock.m_Model.position.y);
 			}
 		}
+		Play.Load(1);
+		MainBoard.SetSpawnInterval(1000.0f);
+		// A pattern that runs past the right column leaves its extra blocks out.
+		Play.Board.SpawnRandomPattern(3, 5);
+		Assert.Equal(BrickType.EMPTY, Play.Cell(0, 13).GetBlockType());
 	}
 
 	[Fact]
