@@ -168,7 +168,7 @@ public class Block{
 		if(m_Model != null)
 		{
 			// update block model position
-			m_Model.position = new Vector3(m_Pos.x,m_Pos.y,0) + DrawManager.m_tDrawManager.m_tWorldPosition;
+			m_Model.position = new Vector3(m_Pos.x * DrawManager.m_tDrawManager.m_fBlocSize,m_Pos.y * DrawManager.m_tDrawManager.m_fBlocSize,0) + DrawManager.m_tDrawManager.m_tWorldPosition;
 		}
 	}
 }

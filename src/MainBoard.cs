@@ -312,7 +312,7 @@ public class MainBoard : MonoBehaviour {
 			{
 				if(m_eBoard[GetIndexByPos(new Vec2(pos.x, pos.y -1))].GetBlockType() == GlobalVars.BrickType.EMPTY)
 				{
-					m_eBoard[iIndex].m_TargetPos = new Vector3(m_eBoard[iIndex].m_TargetPos.x, pos.y -1 * DrawManager.m_tDrawManager.m_fBlocSize , 0);
+					m_eBoard[iIndex].m_TargetPos = new Vector3(m_eBoard[iIndex].m_TargetPos.x, pos.y -1 , 0);
 					Block Tempo = m_eBoard[GetIndexByPos(new Vec2(pos.x, pos.y -1))];
 					m_eBoard[iIndex].m_bHaveReacheNearTarget = false;
 					m_eBoard[iIndex].m_bIsMoving = true;

@@ -74,6 +74,14 @@ public class JobTests
 		// A pattern that runs past the right column leaves its extra blocks out.
 		Play.Board.SpawnRandomPattern(3, 5);
 		Assert.Equal(BrickType.EMPTY, Play.Cell(0, 13).GetBlockType());
+		// With blocks of two units, a block falls cell by cell onto the one below, drawn at its cell.
+		DrawManager.m_tDrawManager.m_fBlocSize = 2.0f;
+		Play.Place(2, 0, BrickType.BLUE);
+		Play.Place(2, 3, BrickType.RED);
+		Play.Frames(60);
+		Assert.Equal(BrickType.RED, Play.Cell(2, 1).GetBlockType());
+		Assert.Equal(4.0f, Play.Cell(2, 1).m_Model.position.x);
+		Assert.Equal(2.0f, Play.Cell(2, 1).m_Model.position.y);
 	}
 
 	[Fact]
