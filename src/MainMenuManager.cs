@@ -44,7 +44,7 @@ public class MainMenuManager : MonoBehaviour {
 				{
 					m_CreditPanel.enabled = false;
 					m_PlayhightLight.enabled = true;
-					m_CreditHightlight.enabled = true;
+					m_CreditHightlight.enabled = false;
 					m_iSelector = 0;
 					m_bShowCredits = false;
 				}
