@@ -240,7 +240,7 @@ public class CharacterManager : MonoBehaviour {
 				
 				// The slide is done when the squared x gap is under 0.01, i.e. within 0.1 units; y
 				// is ignored.
-				if((CurrentPos.x - characterSet[i].m_tCharPos.transform.position.x ) * (characterSet[i].m_CharSprite.transform.position.x - characterSet[i].m_tCharPos.transform.position.x) < 0.01f)
+				if((CurrentPos.x - characterSet[i].m_tCharPos.transform.position.x ) * (CurrentPos.x - characterSet[i].m_tCharPos.transform.position.x) < 0.01f)
 				{
 					characterSet[i].m_bEntering = false;
 				}
@@ -252,7 +252,7 @@ public class CharacterManager : MonoBehaviour {
 				
 				Vector3 CurrentPos = characterSet[i].m_CharSprite.transform.position;
 				
-				if((CurrentPos.x - m_tOutPos.transform.position.x ) * (characterSet[i].m_CharSprite.transform.position.x - m_tOutPos.transform.position.x) < 0.01f)
+				if((CurrentPos.x - m_tOutPos.transform.position.x ) * (CurrentPos.x - m_tOutPos.transform.position.x) < 0.01f)
 				{
 					characterSet[i].m_bExiting = false;
 				}

@@ -22,8 +22,7 @@ public class SpriteExplode : MonoBehaviour {
 			transform.localScale = Vector3.Lerp(transform.localScale,scaleTarget,ScaleSpeed*Time.deltaTime);
 		}
 		
-		Vector3 toto = transform.localScale;
-		if(isActive && (toto.x - scaleTarget.x) * (transform.localScale.x - scaleTarget.x) < 0.01f )
+		if(isActive && (transform.localScale.x - scaleTarget.x) * (transform.localScale.x - scaleTarget.x) < 0.01f )
 		{
 			transform.localScale = scaleTarget;
 			Destroy(gameObject);
