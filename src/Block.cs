@@ -102,15 +102,8 @@ public class Block{
 			return;
 		}
 
-		// Initialize position
-		Vector2 Pos = new Vector2(m_Pos.x,m_Pos.y);
-
-		if(!m_bHaveLanded)
-		{
-		}
-		
 		// update current position
-		Pos = Vector2.Lerp(m_Pos,m_TargetPos,fMovmentSpeed*Time.deltaTime);
+		Vector2 Pos = Vector2.Lerp(m_Pos,m_TargetPos,fMovmentSpeed*Time.deltaTime);
 
 		// if block is empty place it at the target position
 		if(m_eType == GlobalVars.BrickType.EMPTY)
