@@ -60,7 +60,7 @@ public class MainBoard : MonoBehaviour {
 			{
 				// Only the target is recomputed on a new selection; the model then eases towards
 				// it every frame through the Lerp below.
-				m_tTargetPos = new Vector3(m_Model.position.x,(float)(m_iLineSelected * DrawManager.m_tDrawManager.m_fBlocSize), m_Model.position.z);
+				m_tTargetPos = new Vector3(m_Model.position.x,m_iLineSelected * DrawManager.m_tDrawManager.m_fBlocSize, m_Model.position.z);
 			}
 
 			// Lerp with speed * deltaTime closes a fixed fraction of the remaining gap each frame,
@@ -377,10 +377,10 @@ public class MainBoard : MonoBehaviour {
 		if(iIndex >= 0 && iIndex < m_iSize)
 		{
 
-			GlobalVars.BrickType bMine = m_eBoard[iIndex].GetBlockType();
+			GlobalVars.BrickType eCellType = m_eBoard[iIndex].GetBlockType();
 			//Yellow and green comparison
 			if((tType == GlobalVars.BrickType.YELLOW || tType == GlobalVars.BrickType.GREEN) &&
-			   (bMine == GlobalVars.BrickType.YELLOW || bMine == GlobalVars.BrickType.GREEN))
+			   (eCellType == GlobalVars.BrickType.YELLOW || eCellType == GlobalVars.BrickType.GREEN))
 			{
 				if(!m_eBoard[iIndex].m_bHaveBeenChecked)
 				{
@@ -500,11 +500,11 @@ public class MainBoard : MonoBehaviour {
 		else
 		{
 			m_eBoard[iIndex].Init(new Vector2(pos.x,pos.y),Type);
-			Transform m_tModel = (Transform)Instantiate(DrawManager.m_tDrawManager.m_tGameModels[(int)Type],new Vector3(pos.x * DrawManager.m_tDrawManager.m_fBlocSize,pos.y * DrawManager.m_tDrawManager.m_fBlocSize ,0) + DrawManager.m_tDrawManager.m_tWorldPosition,Quaternion.identity);
+			Transform tModel = (Transform)Instantiate(DrawManager.m_tDrawManager.m_tGameModels[(int)Type],new Vector3(pos.x * DrawManager.m_tDrawManager.m_fBlocSize,pos.y * DrawManager.m_tDrawManager.m_fBlocSize ,0) + DrawManager.m_tDrawManager.m_tWorldPosition,Quaternion.identity);
 			
-			m_tModel.gameObject.name = "brique_" + iIndex;
+			tModel.gameObject.name = "brique_" + iIndex;
 			
-			m_eBoard[iIndex].SetModel(m_tModel);
+			m_eBoard[iIndex].SetModel(tModel);
 
 			//color blindess option check
 			if(m_bColorBlindActive)
@@ -605,10 +605,10 @@ public class MainBoard : MonoBehaviour {
 				{
 
 					m_eBoard[j].SetType(GlobalVars.BrickType.EMPTY);
-					SpriteExplode m_SpriteExplode = m_eBoard[j].m_Model.GetComponent<SpriteExplode>();
-					if(m_SpriteExplode)
+					SpriteExplode tSpriteExplode = m_eBoard[j].m_Model.GetComponent<SpriteExplode>();
+					if(tSpriteExplode)
 					{
-						m_SpriteExplode.Activate();
+						tSpriteExplode.Activate();
 					}
 				}
 				//Special Mode
@@ -617,10 +617,10 @@ public class MainBoard : MonoBehaviour {
 					if(iCpt2 >= 8)
 					{
 						m_eBoard[j].SetType(GlobalVars.BrickType.EMPTY);
-						SpriteExplode m_SpriteExplode = m_eBoard[j].m_Model.GetComponent<SpriteExplode>();
-						if(m_SpriteExplode)
+						SpriteExplode tSpriteExplode = m_eBoard[j].m_Model.GetComponent<SpriteExplode>();
+						if(tSpriteExplode)
 						{
-							m_SpriteExplode.Activate();
+							tSpriteExplode.Activate();
 						}
 					}
 				}
@@ -684,14 +684,14 @@ public class MainBoard : MonoBehaviour {
 		
 		// Faster play shortens the spawn interval linearly, clamped to m_minBlocAppearDelay so
 		// spawns never come closer than that.
-		float m_fRealSpawnInterval = m_fSpawnInterval - (m_tSpeedManager.m_fGlobalSpeedMultiplier - 1.0f) * m_tSpeedManager.m_fBlockAppearTimeIncrement;
+		float fRealSpawnInterval = m_fSpawnInterval - (m_tSpeedManager.m_fGlobalSpeedMultiplier - 1.0f) * m_tSpeedManager.m_fBlockAppearTimeIncrement;
 
-        if (m_fRealSpawnInterval < m_tSpeedManager.m_minBlocAppearDelay)
+        if (fRealSpawnInterval < m_tSpeedManager.m_minBlocAppearDelay)
         {
-            m_fRealSpawnInterval = m_tSpeedManager.m_minBlocAppearDelay;
+            fRealSpawnInterval = m_tSpeedManager.m_minBlocAppearDelay;
         }
 
-		if(m_fSpawnStartTime + m_fRealSpawnInterval < Time.time)
+		if(m_fSpawnStartTime + fRealSpawnInterval < Time.time)
 		{
            
 			SpawnRandomPattern(Random.Range(1,4),Random.Range(0,m_iSizeX));
@@ -699,18 +699,18 @@ public class MainBoard : MonoBehaviour {
 		}
 		DrawManager.m_tDrawManager.ManageBlockChangingColors(this);
 
-		float m_fFallSpeedModifier = m_fFallSpeed * m_tSpeedManager.m_fGlobalSpeedMultiplier;
+		float fFallSpeedModifier = m_fFallSpeed * m_tSpeedManager.m_fGlobalSpeedMultiplier;
 
-		if(m_fFallSpeedModifier > m_tSpeedManager.m_fMaxFallSpeed)
+		if(fFallSpeedModifier > m_tSpeedManager.m_fMaxFallSpeed)
 		{
-			m_fFallSpeedModifier = m_tSpeedManager.m_fMaxFallSpeed;
+			fFallSpeedModifier = m_tSpeedManager.m_fMaxFallSpeed;
 		}
 
 
 		//UPDATE ALL
 		for(int i = 0; i < m_iSize; ++i)
 		{
-			m_eBoard[i].Update(m_fMovmentSpeed, m_fFallSpeedModifier);
+			m_eBoard[i].Update(m_fMovmentSpeed, fFallSpeedModifier);
 		}
 		//CheckVerticalMove
 
