@@ -69,7 +69,7 @@ public static class Player
 		{
 			tDraw.m_tNormalMaterials[i] = new Material { name = tColours[i] };
 			// The blind yellow and green read in lower case.
-			tDraw.m_tBlindMaterials[i] = i == 2 || i == 3 ? new Material { name = tColours[i].ToLower() + " (blind)" } : tDraw.m_tNormalMaterials[i];
+			tDraw.m_tBlindMaterials[i] = (GlobalVars.BrickType)i == GlobalVars.BrickType.YELLOW || (GlobalVars.BrickType)i == GlobalVars.BrickType.GREEN ? new Material { name = tColours[i].ToLower() + " (blind)" } : tDraw.m_tNormalMaterials[i];
 			Renderer tModel = Make<Renderer>(tColours[i], -100, -100);
 			tModel.material = tDraw.m_tNormalMaterials[i];
 			SpriteExplode tExplode = tModel.gameObject.AddComponent<SpriteExplode>();

@@ -467,7 +467,7 @@ public class MainBoard : MonoBehaviour {
 				Vec2 temp = new Vec2(iSpawnX + i,m_iSizeY-1);
 				if(GetIndexByPos(temp) < m_iSize)
 				{
-					SpawnAndCreateMesh(GetIndexByPos(temp) , (GlobalVars.BrickType)(Random.Range(0,5)));
+					SpawnAndCreateMesh(GetIndexByPos(temp) , (GlobalVars.BrickType)Random.Range(0,(int)GlobalVars.BrickType.COLOR_COUNT));
 				}
 			}
 			else
@@ -475,7 +475,7 @@ public class MainBoard : MonoBehaviour {
 				Vec2 temp = new Vec2(iSpawnX + i - 2,m_iSizeY-2);
 				if(temp.x < m_iSizeX)
 				{
-					SpawnAndCreateMesh(GetIndexByPos(temp) , (GlobalVars.BrickType)(Random.Range(0,5)));
+					SpawnAndCreateMesh(GetIndexByPos(temp) , (GlobalVars.BrickType)Random.Range(0,(int)GlobalVars.BrickType.COLOR_COUNT));
 				}
 			}
 		}
@@ -511,11 +511,11 @@ public class MainBoard : MonoBehaviour {
 			{
 				if(m_eBoard[iIndex].m_Model && m_eBoard[iIndex].GetBlockType() == GlobalVars.BrickType.YELLOW)
 				{
-					m_eBoard[iIndex].m_Model.renderer.material = DrawManager.m_tDrawManager.m_tBlindMaterials[2];
+					m_eBoard[iIndex].m_Model.renderer.material = DrawManager.m_tDrawManager.m_tBlindMaterials[(int)GlobalVars.BrickType.YELLOW];
 				}
 				else if(m_eBoard[iIndex].m_Model && m_eBoard[iIndex].GetBlockType() == GlobalVars.BrickType.GREEN)
 				{
-					m_eBoard[iIndex].m_Model.renderer.material = DrawManager.m_tDrawManager.m_tBlindMaterials[3];
+					m_eBoard[iIndex].m_Model.renderer.material = DrawManager.m_tDrawManager.m_tBlindMaterials[(int)GlobalVars.BrickType.GREEN];
 				}
 			}
 		}
@@ -539,11 +539,11 @@ public class MainBoard : MonoBehaviour {
 		{
 			if(m_eBoard[i].m_Model && m_eBoard[i].GetBlockType() == GlobalVars.BrickType.YELLOW)
 			{
-				m_eBoard[i].m_Model.renderer.material = DrawManager.m_tDrawManager.m_tBlindMaterials[2];
+				m_eBoard[i].m_Model.renderer.material = DrawManager.m_tDrawManager.m_tBlindMaterials[(int)GlobalVars.BrickType.YELLOW];
 			}
 			else if(m_eBoard[i].m_Model && m_eBoard[i].GetBlockType() == GlobalVars.BrickType.GREEN)
 			{
-				m_eBoard[i].m_Model.renderer.material = DrawManager.m_tDrawManager.m_tBlindMaterials[3];
+				m_eBoard[i].m_Model.renderer.material = DrawManager.m_tDrawManager.m_tBlindMaterials[(int)GlobalVars.BrickType.GREEN];
 			}
 		}
 	}
@@ -554,11 +554,11 @@ public class MainBoard : MonoBehaviour {
 		{
 			if(m_eBoard[i].m_Model && m_eBoard[i].GetBlockType() == GlobalVars.BrickType.YELLOW)
 			{
-				m_eBoard[i].m_Model.renderer.material = DrawManager.m_tDrawManager.m_tNormalMaterials[2];
+				m_eBoard[i].m_Model.renderer.material = DrawManager.m_tDrawManager.m_tNormalMaterials[(int)GlobalVars.BrickType.YELLOW];
 			}
 			else if(m_eBoard[i].m_Model && m_eBoard[i].GetBlockType() == GlobalVars.BrickType.GREEN)
 			{
-				m_eBoard[i].m_Model.renderer.material = DrawManager.m_tDrawManager.m_tNormalMaterials[3];
+				m_eBoard[i].m_Model.renderer.material = DrawManager.m_tDrawManager.m_tNormalMaterials[(int)GlobalVars.BrickType.GREEN];
 			}
 		}
 	}

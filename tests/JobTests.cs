@@ -123,7 +123,7 @@ public class JobTests
 		Play.Load(1);
 		MainBoard.SetSpawnInterval(1000.0f);
 		// A model that barely grows stays until its block explodes.
-		DrawManager.m_tDrawManager.m_tGameModels[0].GetComponent<SpriteExplode>().endScaleFactor = 1.05f;
+		DrawManager.m_tDrawManager.m_tGameModels[(int)BrickType.RED].GetComponent<SpriteExplode>().endScaleFactor = 1.05f;
 		Play.PlaceRow(0, BrickType.RED, BrickType.RED, BrickType.RED);
 		Play.Frames(1);
 		Transform tModel = Play.Cell(0, 0).m_Model;
