@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static GlobalVars;
 
-// One short test a job of ../shared/jobs.md, through the scenes that the player builds.
+// One short test a job of the game, through the scenes that the player builds.
 public class JobTests
 {
 	static MainMenuManager Menu
@@ -11,7 +11,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J1_UpAndDownMoveTheMenuSelectorWithWrapping()
+	public void UpAndDownMoveTheMenuSelectorWithWrapping()
 	{
 		Play.Load(0);
 		Play.Press(KeyCode.DownArrow);
@@ -24,7 +24,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J2_SelectOnCreditsShowsThePanelAndAKeyClosesIt()
+	public void SelectOnCreditsShowsThePanelAndAKeyClosesIt()
 	{
 		Play.Load(0);
 		Play.Press(KeyCode.UpArrow);
@@ -38,7 +38,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J3_SelectOnPlayShowsHowToPlayAndAKeyLoadsTheGame()
+	public void SelectOnPlayShowsHowToPlayAndAKeyLoadsTheGame()
 	{
 		Play.Load(0);
 		Play.Press(KeyCode.Space);
@@ -50,7 +50,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J4_PatternsSpawnInTheTopRowsAndFallUntilTheyLand()
+	public void PatternsSpawnInTheTopRowsAndFallUntilTheyLand()
 	{
 		Play.Load(1);
 		Play.Frames(95);
@@ -85,7 +85,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J5_UpAndDownMoveTheSelectorOverTheStackedRowsWithWrapping()
+	public void UpAndDownMoveTheSelectorOverTheStackedRowsWithWrapping()
 	{
 		Play.Load(1);
 		MainBoard.SetSpawnInterval(1000.0f);
@@ -100,7 +100,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J6_LeftSlidesTheSelectedRowWhenNoneOfItsBlocksMoves()
+	public void LeftSlidesTheSelectedRowWhenNoneOfItsBlocksMoves()
 	{
 		Play.Load(1);
 		MainBoard.SetSpawnInterval(1000.0f);
@@ -118,7 +118,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J7_AGroupOfFourExplodesAndScores()
+	public void AGroupOfFourExplodesAndScores()
 	{
 		Play.Load(1);
 		MainBoard.SetSpawnInterval(1000.0f);
@@ -139,7 +139,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J8_AScoreAboveTheStepSpeedsUpTheFall()
+	public void AScoreAboveTheStepSpeedsUpTheFall()
 	{
 		Play.Load(1);
 		MainBoard.SetSpawnInterval(1000.0f);
@@ -159,7 +159,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J9_QSwitchesToThePreviousCharacterAndItsPassive()
+	public void QSwitchesToThePreviousCharacterAndItsPassive()
 	{
 		Play.Load(1);
 		CharacterManager tCharacters = CharacterManager.m_Instance;
@@ -182,7 +182,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J10_LeDaltonienSeesYellowAndGreenAsOneColour()
+	public void LeDaltonienSeesYellowAndGreenAsOneColour()
 	{
 		Play.Load(1);
 		MainBoard.SetSpawnInterval(1000.0f);
@@ -200,7 +200,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J11_EscapePausesAndReturnResumes()
+	public void EscapePausesAndReturnResumes()
 	{
 		Play.Load(1);
 		GameStateManager tState = GameStateManager.m_Instance;
@@ -217,7 +217,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J12_ASpawnOntoAnOccupiedCellEndsTheGameAndEnterRestarts()
+	public void ASpawnOntoAnOccupiedCellEndsTheGameAndEnterRestarts()
 	{
 		Play.Load(1);
 		Play.Press(KeyCode.E);
@@ -240,7 +240,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J13_BlinkTogglesItsTargetEveryTimerPeriod()
+	public void BlinkTogglesItsTargetEveryTimerPeriod()
 	{
 		Play.Load(0);
 		Blink tBlink = Play.Find<Blink>("Blink");
