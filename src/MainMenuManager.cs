@@ -6,7 +6,7 @@ public class MainMenuManager : MonoBehaviour {
 	/// Number of menu entries; selector indices wrap within 0 to m_iItemNbr - 1.
 	/// </summary>
 	int m_iItemNbr = 2;
-	//Passive Selector = 0;
+	//PlaySelector = 0;
 	//CreditSelector = 1;
 	int m_iSelector = 0;
 
