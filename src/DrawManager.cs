@@ -72,7 +72,7 @@ public class DrawManager : MonoBehaviour {
 			if(eType != GlobalVars.BrickType.INVALID && eType != GlobalVars.BrickType.EMPTY && !Board.m_eBoard[i].GetInitialized())
 			{
 				// instantiate them
-				Transform newBlock = (Transform)Object.Instantiate( m_tDrawManager.m_tGameModels[((int)eType)],new Vector3(Pos.x * m_tDrawManager.m_fBlocSize, Pos.y * m_tDrawManager.m_fBlocSize , 0) + m_tDrawManager.m_tWorldPosition, Quaternion.identity);
+				Transform newBlock = (Transform)Object.Instantiate( m_tDrawManager.m_tGameModels[(int)eType],new Vector3(Pos.x * m_tDrawManager.m_fBlocSize, Pos.y * m_tDrawManager.m_fBlocSize , 0) + m_tDrawManager.m_tWorldPosition, Quaternion.identity);
 				
 				// apply target gameobject
 				newBlock.gameObject.name = "brique_" + i;
